@@ -1,0 +1,15 @@
+using Glide;
+using Microsoft.Xna.Framework;
+
+namespace GlideExtensions {
+    public static class GlideColor {
+        /// <summary>
+        /// Registers the new tween with the tweener and returns it for chaining.
+        /// </summary>
+        public static Tween ColorTween<T>(this Tweener tweener, T target, string property, Color to, float duration, float delay = 0) where T : class {
+            var st = new ColorTween(target, property, to, duration, delay);
+            tweener.AddTween(st);
+            return st;
+        }
+    }
+}

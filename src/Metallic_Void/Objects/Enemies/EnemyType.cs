@@ -1,0 +1,24 @@
+using Utils;
+using Microsoft.Xna.Framework;
+using Metallic_Void.Objects.Movable;
+using Metallic_Void.Levels;
+using Metallic_Void.Objects.Movable.Character;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Metallic_Void.Objects.Enemies
+{
+    /// <summary>
+    /// Values are implicit, Bat 0 through SmallSpike 7; reordering changes their integer values.
+    /// </summary>
+    public enum EnemyType
+    {
+        Bat,
+        Claw,
+        Asteroid,
+        Bug,
+        Bot,
+        Spike,
+        BigGuns,
+        SmallSpike
+    }
+}
