@@ -225,8 +225,8 @@ namespace Engine
         {
             // No source rectangle is passed, so the whole texture is drawn and FrameSize plays no
             // part. The final scale is _scale*ScaleX by _scale*ScaleY, so 2 and 0.5 give 1.
-            spriteBatch.Draw(this._image, this.Position, null, null, this._origin, this.Rotation, 
-                new Vector2(this._scale*ScaleX, this._scale*ScaleY), this.Tint, this.SpriteEffect, this.LayerDepth);
+            spriteBatch.Draw(this._image, this.Position, null, this.Tint, this.Rotation, this._origin,
+                new Vector2(this._scale*ScaleX, this._scale*ScaleY), this.SpriteEffect, this.LayerDepth);
         }
 
         private Texture2D _image;

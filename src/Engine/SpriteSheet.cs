@@ -218,12 +218,11 @@ namespace Engine {
             spriteBatch.Draw(
             Image,
             Position,
-            null,
             source,
-            Origin,
-            Rotation,
-            new Vector2(Scale * ScaleX, Scale * ScaleY),
             Tint,
+            Rotation,
+            Origin,
+            new Vector2(Scale * ScaleX, Scale * ScaleY),
             SpriteEffect,
             LayerDepth);
         }

@@ -112,8 +112,8 @@ namespace Levels
             DE.World.Add(new Hud());
 
             // Set the music and sound.
-            Music = new DESong(string.Format("{0}{1}", MetallicVoid.SongDirectory, XmlLevelHelper.LevelMusic), isLooped: true, isStreamed: true);
-            BossMusic = new DESong(string.Format("{0}{1}", MetallicVoid.SongDirectory, XmlLevelHelper.BossMusic), isLooped: true, isStreamed: true);
+            Music = new DESong(string.Format("{0}{1}", MetallicVoid.SongDirectory, XmlLevelHelper.LevelMusic), loop: true, stream: true);
+            BossMusic = new DESong(string.Format("{0}{1}", MetallicVoid.SongDirectory, XmlLevelHelper.BossMusic), loop: true, stream: true);
             // Only the level track starts here. Boss music begins in OnMusicFadeOut.
             Music.Play(MetallicVoid.MusicChannelGroup);
         }

@@ -1,11 +1,9 @@
 using System;
 using Engine;
 using Metallic_Void;
-using Metallic_Void.Spawner;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Point = Microsoft.Xna.Framework.Point;
-using Rectangle = Engine.Rectangle;
 
 namespace Objects
 {

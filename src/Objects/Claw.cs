@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Engine;
 using Metallic_Void;
-using Metallic_Void.Spawner;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Point = Microsoft.Xna.Framework.Point;
-using Rectangle = Engine.Rectangle;
 
 namespace Objects
 {
@@ -159,7 +157,7 @@ namespace Objects
         /// </summary>
         void Think()
         {
-             List<GameObject> neighbors = Utils.Flock.GetNeighbors(this, ObjType, 60f, (float)Math.PI);
+             List<GameObject> neighbors = Utils.Flock.GetNeighbors<Claw>(this, ObjType, 60f, (float)Math.PI);
 
              Vector2 cohesionForce = Utils.Flock.Cohesion(this, neighbors, (float)CohesionWeight, 100f);
 

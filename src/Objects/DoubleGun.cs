@@ -3,9 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Engine;
 using Metallic_Void;
-using Metallic_Void.Spawner;
 using Point = Microsoft.Xna.Framework.Point;
-using Rectangle = Engine.Rectangle;
 
 namespace Objects
 {

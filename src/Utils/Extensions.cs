@@ -26,7 +26,7 @@ namespace Utils
         /// <summary>
         /// prop names the member to animate, e.g. "Color".
         /// </summary>
-        public static Tween FadeColorForObject<T>(this T target, string prop, Color toColor, float duration, float delay, Action onComplete = null) where T : IGameObject
+        public static Tween FadeColorForObject<T>(this T target, string prop, Color toColor, float duration, float delay = 0, Action onComplete = null) where T : IGameObject
         {
             Tween t;
 

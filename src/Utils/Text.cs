@@ -68,8 +68,8 @@ namespace Utils
         }
 
         // Constructor with arguments
-        public Text(string type, Vector2 positionIn, string fontNameIn, string textIn, Color colorIn, Alignment align, float scaleIn,
-            float rotationIn)
+        public Text(string type, Vector2 positionIn, string fontNameIn, string textIn, Color colorIn, Alignment align, float scaleIn = 1f,
+            float rotationIn = 0f)
             : base()
         {
             ObjType = type;

@@ -84,7 +84,7 @@ namespace Utils
         {
             // Called last by every constructor, because the channel copies below need backColor to
             // be set already.
-            whiteTexture = GartemexUtils.Library.GetTexture("WhiteScreen");
+            whiteTexture = Engine.Library.GetTexture("WhiteScreen");
             red = backColor.R;
             green = backColor.G;
             blue = backColor.B;

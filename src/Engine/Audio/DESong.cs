@@ -27,7 +27,7 @@ namespace Engine.Audio
                          : DE.SoundSystem.CreateSound(name, (loop ? MODE.LOOP_NORMAL : MODE.DEFAULT) | MODE._2D);
         }
 
-        public void Play(ChannelGroup channelGroup, bool startPaused)
+        public void Play(ChannelGroup channelGroup, bool startPaused = false)
         {
             // Each Play replaces _channel, and only the newest channel is controlled afterwards.
             _channel = DE.SoundSystem.PlaySound(_sound, channelGroup, startPaused);

@@ -3,7 +3,7 @@ using Engine;
 using Engine.Audio;
 using Helpers;
 using Metallic_Void;
-using Metallic_Void.Levels;
+using Levels;
 using Metallic_Void.MvUtils;
 using Metallic_Void.Objects.Enemies;
 using Microsoft.Xna.Framework;

@@ -1,8 +1,5 @@
 using Utils;
 using Microsoft.Xna.Framework;
-using Metallic_Void.Objects.Movable;
-using Metallic_Void.Levels;
-using Metallic_Void.Objects.Movable.Character;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Metallic_Void.Objects.Enemies

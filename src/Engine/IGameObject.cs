@@ -1,0 +1,9 @@
+namespace Engine
+{
+    /// <summary>
+    /// Marks what the world draws: sprites and game objects.
+    /// </summary>
+    public interface IGameObject
+    {
+    }
+}
