@@ -286,8 +286,8 @@ namespace Engine
                 // never reach it.
                 foreach (GameObject obj in add)
                 {
-                    // Make sure object is not already added.
-                    if (obj.World == null)
+                    // Make sure object is not already added, nor taken off the queue above.
+                    if (obj.World == null && ObjsToAdd.Contains(obj))
                     {
                         // Add the Object to the Type list.
                         if (!string.IsNullOrWhiteSpace(obj.ObjType))

@@ -279,6 +279,11 @@ namespace Objects
 
         public void Outro(float deltaTime)
         {
+            // The fire button is no longer read, so both timers are stopped here, as TakeHit
+            // stops them.
+            this._fireTimer.Stop();
+            this._missleTimer.Stop();
+
             // Heads toward the screen centre at 200 px/s.
             this.MoveDirection = new Vector2(DE.Camera.Width * 0.5f - this.X, DE.Camera.Height * 0.5f - this.Y);
             this.MoveDirection.Normalize();
@@ -319,7 +324,7 @@ namespace Objects
                 this._flashTween.CancelAndComplete();
                 this.Graphic.Tint = new Color(Color.White, 255);
 
-                this._explosion.SetCurrent("explode", OnExplosionComplete);
+                this._explosion.SetCurrent("explode", OnExplosionComplete, true);
                 this._explosionSound.Play(MetallicVoid.SoundEffectGroup);
             }
             else
@@ -434,7 +439,7 @@ namespace Objects
             GameStats.PlayerHealth = this._maxHealth;
             GameStats.HasShield = false;
             // The ship becomes visible again only when the implosion finishes.
-            this._explosion.SetCurrent("implode", OnImplosionComplete);
+            this._explosion.SetCurrent("implode", OnImplosionComplete, true);
             GoToState(IMPLODING);
         }
 
