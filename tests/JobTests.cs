@@ -100,14 +100,15 @@ namespace MetallicVoid.Tests
             for (uint wave = 1; wave <= 4; wave++)
             {
                 _game.WaitUntil(() => GameStats.CurrentWave == wave, 60);
-                double start = _game.Run(() => _game.Game.Seconds);
-                int woken = _game.Run(() => GameStats.TotalEnemies);
+                var (start, woken) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
                 Assert.True(_game.Run(() => level.IsWaveText));
                 Assert.True(Count("enemy") >= 30);
 
                 // One enemy wakes every 0.5 s.
-                _game.Wait(5);
-                Assert.InRange(_game.Run(() => GameStats.TotalEnemies) - woken, 10, 11);
+                _game.WaitUntil(() => _game.Game.Seconds >= start + 5, 30);
+                var (now, awake) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
+                int halves = (int)((now - start) / 0.5);
+                Assert.InRange(awake - woken, halves - 1, halves + 1);
 
                 // The wave ends once its woken enemies are gone.
                 _game.WaitUntil(() =>
