@@ -32,6 +32,7 @@ namespace MetallicVoid.Tests
         public double Seconds;
         public bool ExitRequested;
         public bool KeepRunning = true;
+        public Action AfterUpdate;
 
         protected override void Update(GameTime gameTime)
         {
@@ -41,6 +42,7 @@ namespace MetallicVoid.Tests
             {
                 base.Update(gameTime);
                 if (!IsPaused) Seconds += gameTime.ElapsedGameTime.TotalSeconds;
+                AfterUpdate?.Invoke();
             }
         }
 
@@ -116,6 +118,19 @@ namespace MetallicVoid.Tests
                 if (clock.Elapsed.TotalSeconds > seconds) throw new TimeoutException("Condition not met in " + seconds + " s");
                 Thread.Sleep(20);
             }
+        }
+
+        /// <summary>
+        /// Waits until condition holds, checked on the game's thread after each update, and gives
+        /// the game time of the update at which it first did.
+        /// </summary>
+        public double SecondsWhen(Func<bool> condition, double seconds)
+        {
+            double at = -1;
+            Run(() => Game.AfterUpdate = () => { if (at < 0 && condition()) at = Game.Seconds; });
+            try { WaitUntil(() => at >= 0, seconds); }
+            finally { Run(() => Game.AfterUpdate = null); }
+            return at;
         }
 
         public bool IsRunning

@@ -97,27 +97,28 @@ namespace MetallicVoid.Tests
             _game.Run(() => GameStats.PlayerHealth = 1000000);
             _game.Speed = 5;
 
+            double start = _game.SecondsWhen(() => GameStats.CurrentWave == 1, 60);
             for (uint wave = 1; wave <= 4; wave++)
             {
-                _game.WaitUntil(() => GameStats.CurrentWave == wave, 60);
-                var (start, woken) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
+                var (from, woken) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
                 Assert.True(_game.Run(() => level.IsWaveText));
                 Assert.True(Count("enemy") >= 30);
 
                 // One enemy wakes every 0.5 s.
-                _game.WaitUntil(() => _game.Game.Seconds >= start + 5, 30);
+                _game.WaitUntil(() => _game.Game.Seconds >= from + 5, 30);
                 var (now, awake) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
-                int halves = (int)((now - start) / 0.5);
+                int halves = (int)((now - from) / 0.5);
                 Assert.InRange(awake - woken, halves - 1, halves + 1);
 
-                // The wave ends once its woken enemies are gone.
-                _game.WaitUntil(() =>
+                // The wave ends once its woken enemies are gone, and not before 30 s.
+                double end = _game.SecondsWhen(() =>
                 {
                     foreach (var enemy in DE.World.GetAllObjectsOfType("enemy").Cast<Enemy>().Where(e => e.IsActive && e.Visible).ToList())
                         enemy.TakeHit(1000);
                     return GameStats.CurrentWave != wave;
                 }, 60);
-                Assert.True(_game.Run(() => _game.Game.Seconds) - start >= 30);
+                Assert.True(end - start >= 30);
+                start = end;
             }
 
             Assert.Equal(5u, _game.Run(() => GameStats.CurrentWave));
