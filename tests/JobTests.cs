@@ -105,7 +105,7 @@ namespace MetallicVoid.Tests
                 Assert.True(Count("enemy") >= 30);
 
                 // One enemy wakes every 0.5 s.
-                _game.WaitUntil(() => _game.Game.Seconds >= from + 5, 30);
+                _game.Wait(5);
                 var (now, awake) = _game.Run(() => (_game.Game.Seconds, GameStats.TotalEnemies));
                 int halves = (int)((now - from) / 0.5);
                 Assert.InRange(awake - woken, halves - 1, halves + 1);
