@@ -176,12 +176,15 @@ namespace MetallicVoid.Tests
             _game.WaitUntil(() => player.GetCurrentStateName() == "flashing", 5);
             Assert.True(_game.Run(() => GameStats.PlayerHealth) <= 80);
 
-            // A fatal hit: the ship explodes, comes back and loses its last life; the next stays down.
+            // The shield lasts while a hit leaves it health.
+            Assert.True(_game.Run(() => { player.Shield.Activate(); player.Shield.TakeHit(51); return player.Shield.IsActive; }));
+
+            // A fatal hit, the second of two in one frame as two overlapping enemies give: the
+            // ship explodes, comes back and loses its last life; the next stays down.
             for (int life = 0; life >= -1; life--)
             {
                 _game.WaitUntil(() => player.GetCurrentStateName() == "active", 10);
-                _game.Run(() => GameStats.PlayerHealth = 1);
-                _game.Run(() => DE.World.Add(new EnemyLaser("EnemyLaser", player.Position - new Vector2(0, 80), player)));
+                _game.Run(() => { GameStats.PlayerHealth = 30; player.TakeHit(20); player.TakeHit(20); });
                 _game.WaitUntil(() => player.GetCurrentStateName() == "exploding", 5);
                 _game.WaitUntil(() => player.GetCurrentStateName() != "exploding", 10);
                 _game.Wait(4);
@@ -205,6 +208,15 @@ namespace MetallicVoid.Tests
                 Assert.Equal(1f, _game.Run(() => level.BossMusic.Volume));
                 var boss = _game.Run(() => (Boss)DE.World.GetAllObjectsOfType("boss")[0]);
 
+                // A hit that leaves a turret or gun half its health doesn't destroy it.
+                _game.WaitUntil(() => DE.World.GetAllObjectsOfType("enemy").Any(e => (e is Turret || e is DoubleGun) && e.GetCurrentStateName() == "active"), 30);
+                Assert.Equal("active", _game.Run(() =>
+                {
+                    var part = (Enemy)DE.World.GetAllObjectsOfType("enemy").First(e => (e is Turret || e is DoubleGun) && e.GetCurrentStateName() == "active");
+                    part.TakeHit((part.Health + 1) / 2);
+                    return part.GetCurrentStateName();
+                }));
+
                 // The ship fires all through the fight; its shots and these hits bring the boss down.
                 _game.Move(600, 500);
                 _game.Input("mousedown 1");
@@ -215,6 +227,9 @@ namespace MetallicVoid.Tests
                     boss.TakeHit(20);
                     return boss.GetCurrentStateName() == "exploding";
                 }, 120);
+                // Hits on the exploding boss score nothing more.
+                int score = _game.Run(() => GameStats.Score);
+                Assert.Equal(score, _game.Run(() => { boss.TakeHit(20, true); return GameStats.Score; }));
 
                 _game.WaitUntil(() => level.Player.GetCurrentStateName() == "outro", 10);
                 Assert.Equal(1, Count("stats"));

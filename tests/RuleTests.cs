@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Engine;
@@ -8,6 +9,8 @@ using Metallic_Void;
 using Metallic_Void.MvUtils;
 using Metallic_Void.Objects.Enemies;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Objects;
 using Utils;
 using Xunit;
 
@@ -70,6 +73,9 @@ namespace MetallicVoid.Tests
             Assert.Null(first.World);
             Assert.Equal(1, second.RemovedCalls);
             Assert.Equal(0, queued.AddedCalls);
+            world.Add(queued);
+            world.UpdateLists();
+            Assert.Equal(1, queued.AddedCalls);
 
             world.Add(new Probe("a"));
             world.Add(new Probe("b"));
@@ -77,6 +83,15 @@ namespace MetallicVoid.Tests
             world.RemoveList<Probe>();
             world.UpdateLists();
             Assert.Empty(world.GObjs);
+        }
+
+        private class FourPhaseBoss : Boss
+        {
+            public int PhaseFourUpdates;
+
+            public FourPhaseBoss() : base(null) { }
+
+            public override void PhaseFour(float deltaTime) { PhaseFourUpdates++; }
         }
 
         [Fact]
@@ -93,6 +108,11 @@ namespace MetallicVoid.Tests
             probe.Update(0.1f);
             Assert.Equal(1, probe.Updates);
             Assert.Null(probe.GetCurrentStateName());
+
+            var boss = _game.Run(() => new FourPhaseBoss());
+            boss.GoToState("phasefour");
+            boss.Update(0.1f);
+            Assert.Equal(1, boss.PhaseFourUpdates);
         }
 
         [Fact]
@@ -180,6 +200,7 @@ namespace MetallicVoid.Tests
             Assert.Equal(images, saved.Images);
             Assert.Equal("Spike", saved.BossName);
             Assert.Equal("03 Initiation.mp3", saved.BossMusic);
+            Assert.False(XmlManager.Save("Content/Save", saved));
         }
 
         [Fact]
@@ -197,6 +218,55 @@ namespace MetallicVoid.Tests
                 var missing = Assert.Throws<Exception>(() => new BaseSprite("Ship", Vector2.Zero));
                 Assert.Equal("The image 'Ship' doesn't exist in the library", missing.Message);
             });
+        }
+    
+        [Fact]
+        public void SheetsPlayFromTheirStartCellBothWaysAndHoldAStoppedFrame()
+        {
+            _game.Run(() =>
+            {
+                Library.LoadImages("Images/", "ShipExplosion");
+                // A 7x2 sheet that starts on its second row, flipped vertically.
+                var sheet = new SpriteSheet("ShipExplosion", Vector2.Zero, new Point(0, 1), Color.White, new Vector2(150), new Point(7, 2),
+                    Vector2.Zero, Vector2.Zero, Vector2.Zero, 1, 0.5f, 2f, 1, 0.3f) { loop = true };
+                Assert.Equal((0.5f, 2f, SpriteEffects.FlipVertically, 0.3f), (sheet.Rotation, sheet.Scale, sheet.SpriteEffect, sheet.LayerDepth));
+                Assert.Equal(new Point(0, 1), sheet.CurrentFrame);
+                for (int i = 0; i < 7; i++) sheet.Update(0.1f);
+                Assert.Equal(new Point(0, 1), sheet.CurrentFrame);
+
+                sheet.GoToAndStop(new Point(3, 1));
+                sheet.Update(0.1f);
+                Assert.Equal(new Point(3, 1), sheet.CurrentFrame);
+
+                var backward = new SpriteSheet("ShipExplosion", new Vector2(10, 20), new Vector2(150), new Point(7, 2)) { isBackward = true, loop = true };
+                backward.Update(0.1f);
+                backward.Update(0.1f);
+                Assert.Equal(new Point(5, 1), backward.CurrentFrame);
+                backward.loop = false;
+                backward.CurrentFrame = Point.Zero;
+                backward.Update(0.1f);
+                Assert.True(backward.isFinished);
+                Assert.Equal(Point.Zero, backward.CurrentFrame);
+
+                // Animations with no owner leave the sheet where it is.
+                var animations = new Animations();
+                animations.Add("spin", backward, 1, true);
+                Assert.True(animations.SetCurrent("spin"));
+                animations.Update(0.1f);
+                Assert.Equal(new Vector2(10, 20), backward.Position);
+            });
+        }
+
+        [Fact]
+        public void FlockingSteersToTheNeighboursCentreAndStopsOnItOrOnTheTarget()
+        {
+            var obj = new Probe("claw") { Position = new Vector2(100, 0) };
+            var neighbors = new List<GameObject> { new Probe("claw") { Position = new Vector2(-50, 0) }, new Probe("claw") { Position = new Vector2(50, 0) } };
+
+            Assert.Equal(new Vector2(-2, 0), Flock.Cohesion(obj, neighbors, 2));
+            obj.Position = Vector2.Zero;
+            Assert.Equal(Vector2.Zero, Flock.Cohesion(obj, neighbors, 2));
+            Assert.Equal(Vector2.Zero, Flock.Target(obj, new Probe("player"), 0, 2));
         }
     }
 }

@@ -15,8 +15,8 @@ namespace Engine
         private Anim _currentAnimation;
         private List<Anim> anims;
         /// <summary>
-        /// This stays null with the parameterless constructor. SetCurrent, and Update with a zero
-        /// position, read owner.Position.
+        /// This stays null with the parameterless constructor; the sheet then keeps its own
+        /// position unless an override position is given.
         /// </summary>
         private GameObject owner;
         private Vector2 _position;
@@ -42,7 +42,7 @@ namespace Engine
 
             // A nonzero override position pins the sheet there. Zero means follow the owner, so
             // the point (0,0) itself cannot be pinned.
-            _currentAnimation.sheet.Position = _position != Vector2.Zero ? _position : owner.Position;
+            _currentAnimation.sheet.Position = _position != Vector2.Zero ? _position : owner?.Position ?? _currentAnimation.sheet.Position;
             _currentAnimation.sheet.Update(deltaTime);
 
             // The callback fires once when the sheet finishes and is then cleared.
@@ -138,7 +138,8 @@ namespace Engine
                         _currentAnimation.callback = callBack;
                         _currentAnimation.sheet.CurrentFrame = _currentAnimation.sheet.startFrame;
                         // This is overwritten by the override position on the next Update.
-                        _currentAnimation.sheet.Position = owner.Position;
+                        if (owner != null)
+                            _currentAnimation.sheet.Position = owner.Position;
                         _currentAnimation.sheet.Rotation = rotation;
                         if (reset)
                             _currentAnimation.sheet.isFinished = false;

@@ -20,6 +20,7 @@ namespace Engine {
         public bool isBackward;
         public bool loop;
         public bool isFinished;
+        private bool isStopped;
         private Rectangle source;
 
         public SpriteSheet() { }
@@ -97,7 +98,7 @@ namespace Engine {
                             float scale,
                             int effects,
                             float layerDepth = 0f)
-            : base(assetName, pos, frameSize, tint, origin, collisionOffset, collisionRect) {
+            : base(assetName, pos, frameSize, tint, origin, collisionOffset, collisionRect, rotation, scale, effects, layerDepth) {
             this.sheetSize = sheetSize;
             this.millisecondsPerFrame = millisecondsPerFrame;
             this.startFrame = rectStart;
@@ -107,16 +108,14 @@ namespace Engine {
 
 
         /// <summary>
-        /// The source rectangle is built from startFrame before startFrame is reset to (0,0). A
-        /// rectStart therefore shows only until the first Update. Playback then starts from the
-        /// first cell.
+        /// The source rectangle is built from startFrame, (0,0) unless a rectStart was given, and
+        /// playback starts there.
         /// </summary>
         private void Init() {
             source = new Rectangle((int)(startFrame.X * FrameSize.X), (int)(startFrame.Y * FrameSize.Y), (int)FrameSize.X, (int)FrameSize.Y);
             Bounds = new Rectangle((int)(X - (Center.X)), (int)(Y - (Center.Y)), source.Width, source.Height);
             // The last cell of the grid; for example, sheetSize (4,2) gives (3,1).
             finishFrame = new Point(sheetSize.X - 1, sheetSize.Y - 1);
-            startFrame = Point.Zero;
             currentFrame = startFrame;
         }
         public override void Update(float deltaTime) {
@@ -124,6 +123,7 @@ namespace Engine {
             // advance by one Update.
             source.X = (int)(currentFrame.X * FrameSize.X);
             source.Y = (int)(currentFrame.Y * FrameSize.Y);
+            if (isStopped) return;
 
             if (!isBackward) {
                 // A non-looping animation stops advancing once isFinished is set, until ResetSheet
@@ -153,7 +153,7 @@ namespace Engine {
                     ++currentFrame.Y;
                     if (currentFrame.Y > finishFrame.Y) {
                         if (loop) {
-                            currentFrame.Y = 0;
+                            currentFrame = startFrame;
                             return;
                         }
                         // A non-looping run marks itself finished after the last row and rewinds
@@ -168,8 +168,9 @@ namespace Engine {
         }
 
         /// <summary>
-        /// Mirror of PlayForward with decrements. startFrame is the cell it wraps back to, and
-        /// finishFrame is the bound it checks.
+        /// Mirror of PlayForward with decrements. The lower of startFrame and finishFrame is the
+        /// bound it checks and the higher the cell it wraps back to, so either order plays from
+        /// the last cell back to the first.
         /// </summary>
         public void PlayReverse(float deltaTime) {
 
@@ -178,16 +179,18 @@ namespace Engine {
 
             if (timeSinceLastFrame > millisecondsPerFrame) {
                 timeSinceLastFrame -= millisecondsPerFrame;
+                Point first = new Point(System.Math.Min(startFrame.X, finishFrame.X), System.Math.Min(startFrame.Y, finishFrame.Y));
+                Point last = new Point(System.Math.Max(startFrame.X, finishFrame.X), System.Math.Max(startFrame.Y, finishFrame.Y));
                 --currentFrame.X;
-                if (currentFrame.X < finishFrame.X) {
-                    currentFrame.X = startFrame.X;
+                if (currentFrame.X < first.X) {
+                    currentFrame.X = last.X;
                     --currentFrame.Y;
-                    if (currentFrame.Y < finishFrame.Y) {
+                    if (currentFrame.Y < first.Y) {
                         if (loop) {
-                            currentFrame.Y = startFrame.Y;
+                            currentFrame.Y = last.Y;
                             return;
                         }
-                        if (currentFrame.Y == finishFrame.Y - 1) {
+                        if (currentFrame.Y == first.Y - 1) {
                             isFinished = true;
                             currentFrame = startFrame;
                         }
@@ -197,17 +200,19 @@ namespace Engine {
         }
 
         /// <summary>
-        /// Rewinds and lets a finished non-looping animation play again.
+        /// Rewinds and lets a finished non-looping or a stopped animation play again.
         /// </summary>
         public void ResetSheet() {
             currentFrame = startFrame;
             isFinished = false;
+            isStopped = false;
         }
         /// <summary>
         /// Shows the frame at once, without waiting for the next Update to refresh the source
-        /// rectangle.
+        /// rectangle, and holds it there until the frame is set again or the sheet is reset.
         /// </summary>
         public void GoToAndStop(Point frame) {
+            isStopped = true;
             currentFrame.X = frame.X;
             currentFrame.Y = frame.Y;
             source.X = (int)(currentFrame.X * FrameSize.X);
@@ -233,9 +238,11 @@ namespace Engine {
             {
                 return currentFrame;
             }
-            // Keeps the source rectangle in step with the new frame.
+            // Keeps the source rectangle in step with the new frame, and lets a stopped sheet play
+            // on from it.
             set
             {
+                isStopped = false;
                 currentFrame = value;
                 source.X = (int)(currentFrame.X * FrameSize.X);
                 source.Y = (int)(currentFrame.Y * FrameSize.Y);

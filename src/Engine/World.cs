@@ -250,14 +250,17 @@ namespace Engine
             // Remove objects in the remove list.
             if (rem.Count > 0)
             {
-                // An object that was only queued (World still null) is just dropped from the add
-                // queue. An object in this world leaves its type list first. Removed() then runs
+                // An object that was only queued (World still null) is just dropped from both
+                // queues. An object in this world leaves its type list first. Removed() then runs
                 // while World still points here, and only after that is World cleared.
                 foreach (GameObject obj in rem)
                 {
                     // Confirm not already removing the object.
                     if (obj.World == null && ObjsToAdd.IndexOf(obj) >= 0)
+                    {
                         ObjsToAdd.Remove(obj);
+                        ObjsToRemove.Remove(obj);
+                    }
                     else if (obj.World == this)
                     {
                         // Remove the object from the type list.

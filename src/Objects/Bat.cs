@@ -147,8 +147,6 @@ namespace Objects
         public override void Searching(float deltaTime)
         {
             // This state lasts one update, because FindTarget always switches to ACTIVE.
-            X += MoveDirection.X*Velocity.X*deltaTime;
-            Y += MoveDirection.Y*Velocity.Y*deltaTime;
             UpdateSprites(deltaTime);
             FindTarget();
         }

@@ -362,8 +362,9 @@ namespace Objects
 
         /// <summary>
         /// In phase one, only hits with playerKill false hurt the body; other hits return false
-        /// without damage. In phase two every hit removes 2 health whatever the damage. Other
-        /// states leave health unchanged, e.g. 500 health takes 250 phase-two hits.
+        /// without damage. In phase two every hit removes 2 health whatever the damage, and only a
+        /// phase-two hit can start the explosion. Other states leave health unchanged, e.g. 500
+        /// health takes 250 phase-two hits.
         /// </summary>
         public override bool TakeHit(int damage, bool playerKill = false)
         {
@@ -385,7 +386,7 @@ namespace Objects
                 Health -= 2;
                 HealthBar.UpdateHealthBar(Health);
             }
-            if (Health <= 0)
+            if (GetCurrentStateName() == PHASETWO && Health <= 0)
             {
                 Health = 0;
                 Visible = false;

@@ -28,7 +28,7 @@ namespace Objects
             AddState(PHASEONE, new State(PhaseOne));
             AddState(PHASETWO, new State(PhaseTwo));
             AddState(PHASETHREE, new State(PhaseThree));
-            AddState(PHASEFOUR, new State(PhaseThree));
+            AddState(PHASEFOUR, new State(PhaseFour));
 
             OnBossKilled = onBossKilledCallback;
         }

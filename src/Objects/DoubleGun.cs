@@ -134,7 +134,7 @@ namespace Objects
         public override bool TakeHit(int damage, bool playerKill = false)
         {
             Health -= damage;
-            if ((Health - damage) <= 0)
+            if (Health <= 0)
             {
                 Visible = false;
                 Explosion.SetCurrent("explode", OnExplosionComplete);

@@ -91,7 +91,7 @@ namespace Objects
             if (!overrideWidth)
             {
                 healthBarRect.Width += increment;
-                if ((healthBarRect.Width + increment) > healthBar.Width)
+                if (healthBarRect.Width > healthBar.Width)
                     healthBarRect.Width = healthBar.Width;
             }
             else

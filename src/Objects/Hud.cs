@@ -117,7 +117,7 @@ namespace Objects
         {
             healthBarRect.Width += increment;
 
-            if (healthBarRect.Width + increment > MaxWidth)
+            if (healthBarRect.Width > MaxWidth)
             {
                 healthBarRect.Width = MaxWidth;
             }

@@ -41,7 +41,7 @@ namespace Objects
         public override bool TakeHit(int damage, bool playerKill = false)
         {
             //play pickup sound
-            pickupSound.Play(GameSettings.SoundEffectVolume, 0, 0);
+            pickupSound?.Play(GameSettings.SoundEffectVolume, 0, 0);
 
             // Deactivated and destroyed before the base result is returned.
             IsActive = false;

@@ -319,8 +319,9 @@ namespace Objects
                 this._fireTimer.Stop();
                 this._missleTimer.Stop();
 
-                // The red flash is cancelled and the tint restored so the respawned ship starts
-                // untinted.
+                // The red flash and its timer are cancelled and the tint restored, so the respawned
+                // ship starts untinted and the timer can't make an exploding ship active.
+                ClearTimer(OnFlashingComplete);
                 this._flashTween.CancelAndComplete();
                 this.Graphic.Tint = new Color(Color.White, 255);
 
@@ -445,13 +446,14 @@ namespace Objects
 
         private void SetFlashTimer()
         {
+            // A window still running, as when two enemies hit in the same frame, is replaced with
+            // its timer and tween.
+            ClearTimer(OnFlashingComplete);
+            this._flashTween?.CancelAndComplete();
+            this.Graphic.Tint = new Color(Color.White, 255);
+
             // After 2 s the ship becomes hittable again and its tint is reset.
-            SetTimer(2, () =>
-            {
-                GoToState(ACTIVE);
-                this._flashTween.CancelAndComplete();
-                this.Graphic.Tint = new Color(Color.White, 255);
-            });
+            SetTimer(2, OnFlashingComplete);
 
             // The tint fades to red over 0.2 s, and Repeat keeps it cycling until it is cancelled.
             this._flashTween = this.Graphic
@@ -460,6 +462,13 @@ namespace Objects
                 new Color(Color.Red, 255),
                 0.2f
                 ).Repeat();
+        }
+
+        private void OnFlashingComplete()
+        {
+            GoToState(ACTIVE);
+            this._flashTween.CancelAndComplete();
+            this.Graphic.Tint = new Color(Color.White, 255);
         }
 
         private void UpdateInput()

@@ -49,7 +49,7 @@ namespace Objects
             Graphic.Tint.B -= 25;
             Graphic.Tint.A -= 25;
 
-            if (Health - damage <= 0)
+            if (Health <= 0)
             {
                 IsActive = false;
                 // The global flag is cleared here, so the rest of the game sees the ship as

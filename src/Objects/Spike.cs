@@ -75,8 +75,9 @@ namespace Objects
         }
 
         /// <summary>
-        /// Slot order matters. UpdateTurrets places slot n at n*45° around the boss, and
-        /// OnTurretDeath nulls a slot instead of removing it, so later slots keep their angles.
+        /// Slot order matters. UpdateTurrets places slot n at n*45° around the boss from straight
+        /// up, as IMMUNE pushes it out, and OnTurretDeath nulls a slot instead of removing it, so
+        /// later slots keep their angles.
         /// </summary>
         private void CreateTurrets()
         {
@@ -333,7 +334,7 @@ namespace Objects
         {
 
             // i advances even past null slots, so each surviving turret keeps its n*45° angle. For
-            // example, slot 2 sits at Rotation + 90°, 60 px out.
+            // example, slot 2 sits at Rotation + 0°, 60 px out, to the right as IMMUNE pushed it.
             float i = 0;
             // Iterates a copy because a turret's Update can call OnTurretDeath, which writes into
             // Turrets and would invalidate a live List enumerator.
@@ -341,9 +342,9 @@ namespace Objects
             {
                 if (turret != null)
                 {
-                    double angle = (Graphic.Rotation + MathHelper.ToRadians(i));
+                    double angle = (Graphic.Rotation + MathHelper.ToRadians(i - 90));
                     // The turret faces 90° past its radial angle.
-                    turret.Rotation = (Graphic.Rotation + MathHelper.ToRadians(i + 90));
+                    turret.Rotation = (Graphic.Rotation + MathHelper.ToRadians(i));
                     turret.X = (float)Math.Round((double)Position.X + (60 * Math.Cos(angle)), 3);
                     turret.Y = (float)Math.Round((double)Position.Y + (60 * Math.Sin(angle)), 3);
                     turret.Update(deltaTime);

@@ -90,7 +90,7 @@ namespace Objects
 
             Health -= damage;
 
-            if (Health - damage <= 0)
+            if (Health <= 0)
             {
                 // The sprite is hidden while the explosion plays in its place at the turret's
                 // rotation.

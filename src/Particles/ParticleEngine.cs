@@ -20,7 +20,6 @@ namespace Particles {
             // systems are neither updated nor drawn.
             foreach (var particleSys in ParticleSystems.ToList().Where(particleSys => particleSys.IsActive)) {
                 particleSys.Update(deltaTime);
-                particleSys.Update(deltaTime);
             }
         }
 

@@ -54,7 +54,8 @@ namespace Particles {
             Texture2D texture = Textures[Rng.Next(Textures.Count)];
             Vector2 position = EmitterLocation;
             // Each axis is uniform in [-MaxParticleSpeed, MaxParticleSpeed); for example, a speed
-            // of 10 gives each component a value in [-10, 10).
+            // of 10 gives each component a value in [-10, 10). The direction (1,1) leaves that
+            // velocity as it is in Particle.Update's component-wise product.
             Vector2 velocity = new Vector2(
                 (float)Rng.NextDouble() * 2f - 1f,
                 (float)Rng.NextDouble() * 2f - 1f) * MaxParticleSpeed;
@@ -75,7 +76,7 @@ namespace Particles {
                 texture,
                 position,
                 velocity,
-                velocity,
+                Vector2.One,
                 Rotation,
                 angularVelocity,
                 color,

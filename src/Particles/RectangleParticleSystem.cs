@@ -24,10 +24,11 @@ namespace Particles {
             Texture2D texture = Textures[Rng.Next(Textures.Count)];
 
             float angle = MathHelper.ToRadians(Rotation);
-            // Random.Next excludes its upper bound, so Width 100 gives offsets -50..49. x and y
-            // use separate draws.
-            float x = (float)Math.Sin(angle) * (Rng.Next((int)(-(Width * 0.5)), (int)(Width * 0.5)));
-            float y = (float)Math.Cos(angle) * (Rng.Next((int)(-(Width * 0.5)), (int)(Width * 0.5)));
+            // Random.Next excludes its upper bound, so Width 100 gives offsets -50..49. One draw
+            // places the particle on the strip, perpendicular to the direction of motion.
+            int offset = Rng.Next((int)(-(Width * 0.5)), (int)(Width * 0.5));
+            float x = -(float)Math.Sin(angle) * offset;
+            float y = (float)Math.Cos(angle) * offset;
 
             Vector2 particleStartLocation = EmitterLocation + new Vector2((float)x, (float)y);
             // Height only scales the vector before normalisation, so it changes neither direction

@@ -67,14 +67,21 @@ namespace Utils
                 center += n.Position;
             }
 
-            // Checked before dividing. A zero sum, e.g. a list holding only obj, returns zero.
+            // A list holding only obj returns zero before dividing.
+            if (neighbors.All(n => n == obj))
+            {
+                return Vector2.Zero;
+            }
+
+            center /= neighbors.Count;
+            center = (center - obj.Position) / scalar;
+
+            // An obj already at the centre has nowhere to steer; normalizing zero would give NaN.
             if (center == Vector2.Zero)
             {
                 return center;
             }
 
-            center /= neighbors.Count;
-            center = (center - obj.Position) / scalar;
             center.Normalize();
             center *= weight;
 
@@ -165,6 +172,12 @@ namespace Utils
             {
                 // Move away from the target
                 targetLocation = obj.Position - target.Position;
+            }
+
+            // Sitting exactly on the target leaves no direction; normalizing zero would give NaN.
+            if (targetLocation == Vector2.Zero)
+            {
+                return targetLocation;
             }
 
             targetLocation /= scalar;

@@ -35,7 +35,10 @@ namespace Utils
             }
         }
 
-        public static void Save<T>(String path, T obj)
+        /// <summary>
+        /// Returns false, after logging why, when the file could not be written.
+        /// </summary>
+        public static bool Save<T>(String path, T obj)
         {
             XmlWriterSettings settings = new XmlWriterSettings() { Indent = true, IndentChars = "\t" };
 
@@ -60,12 +63,13 @@ namespace Utils
                         serializer.Serialize(stream, obj);
                     }
                 }
+                return true;
             }
             catch (Exception e)
             {
-                // Errors are only logged, so the caller is not told that saving failed.
                 Engine.DE.Log("Error Writing save file", 2);
                 Engine.DE.Log(e.Message, 2);
+                return false;
             }
         }
     }

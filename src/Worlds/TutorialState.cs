@@ -96,6 +96,14 @@ namespace Worlds
 
         public void Update(float deltaTime)
         {
+            // A fade-out set by the last update ends here; a step's fade brings up the next
+            // instruction.
+            if (isFadeOut)
+            {
+                isFadeOut = false;
+                if (!isExit) instructBox.Text = instructions[++instructionIndex];
+            }
+
             if (!isExit)
             {
                 // Allow player to exit at anytime.
