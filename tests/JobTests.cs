@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Engine;
@@ -209,10 +210,11 @@ namespace MetallicVoid.Tests
                 var boss = _game.Run(() => (Boss)DE.World.GetAllObjectsOfType("boss")[0]);
 
                 // A hit that leaves a turret or gun half its health doesn't destroy it.
-                _game.WaitUntil(() => DE.World.GetAllObjectsOfType("enemy").Any(e => (e is Turret || e is DoubleGun) && e.GetCurrentStateName() == "active"), 30);
+                Func<GameObject, bool> activePart = e => (e is Turret || e is DoubleGun) && e.GetCurrentStateName() == "active";
+                _game.WaitUntil(() => DE.World.GetAllObjectsOfType("enemy").Any(activePart), 30);
                 Assert.Equal("active", _game.Run(() =>
                 {
-                    var part = (Enemy)DE.World.GetAllObjectsOfType("enemy").First(e => (e is Turret || e is DoubleGun) && e.GetCurrentStateName() == "active");
+                    var part = (Enemy)DE.World.GetAllObjectsOfType("enemy").First(activePart);
                     part.TakeHit((part.Health + 1) / 2);
                     return part.GetCurrentStateName();
                 }));
