@@ -219,7 +219,7 @@ namespace MetallicVoid.Tests
                 Assert.Equal("The image 'Ship' doesn't exist in the library", missing.Message);
             });
         }
-    
+
         [Fact]
         public void SheetsPlayFromTheirStartCellBothWaysAndHoldAStoppedFrame()
         {
