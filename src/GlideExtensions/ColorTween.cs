@@ -34,29 +34,27 @@ namespace GlideExtensions {
             // Clamping stops overshooting eases from pushing channels past the endpoints.
             t = MathHelper.Clamp(t, 0, 1);
 
-            // Names are shifted: rInt holds alpha, gInt red, bInt green and aInt blue. The Color
-            // call below restores R, G, B, A order.
-            int rInt = (_myFrom >> 24) & 0xff;
-            int gInt = (_myFrom >> 16) & 0xff;
-            int bInt = (_myFrom >> 8) & 0xff;
-            int aInt = (_myFrom) & 0xff;
+            int aInt = (_myFrom >> 24) & 0xff;
+            int rInt = (_myFrom >> 16) & 0xff;
+            int gInt = (_myFrom >> 8) & 0xff;
+            int bInt = (_myFrom) & 0xff;
 
-            float a = rInt / 255f;
-            float r = gInt / 255f;
-            float g = bInt / 255f;
-            float b = aInt / 255f;
+            float a = aInt / 255f;
+            float r = rInt / 255f;
+            float g = gInt / 255f;
+            float b = bInt / 255f;
 
             float ca = ((_myTo >> 24) & 0xff) / 255f - a;
             float cr = ((_myTo >> 16) & 0xff) / 255f - r;
             float cg = ((_myTo >> 8) & 0xff) / 255f - g;
             float cb = ((_myTo) & 0xff) / 255f - b;
 
-            rInt = (int)((a + ca * t) * 255f);
-            gInt = (int)((r + cr * t) * 255f);
-            bInt = (int)((g + cg * t) * 255f);
-            aInt = (int)((b + cb * t) * 255f);
+            aInt = (int)((a + ca * t) * 255f);
+            rInt = (int)((r + cr * t) * 255f);
+            gInt = (int)((g + cg * t) * 255f);
+            bInt = (int)((b + cb * t) * 255f);
 
-            _info.Value = new Color(gInt, bInt, aInt, rInt);
+            _info.Value = new Color(rInt, gInt, bInt, aInt);
         }
 
         private class ColorGlideInfo : GlideInfo {
