@@ -82,14 +82,14 @@ namespace Engine
                     return false;
                 }
             }
-            Anim zAnim = new Anim();
-            zAnim.name = name;
-            zAnim.sheet = sheet;
-            zAnim.sheet.loop = loop;
-            zAnim.sheet.millisecondsPerFrame = delay;
-            zAnim.sheet.isBackward = reverse;
+            Anim anim = new Anim();
+            anim.name = name;
+            anim.sheet = sheet;
+            anim.sheet.loop = loop;
+            anim.sheet.millisecondsPerFrame = delay;
+            anim.sheet.isBackward = reverse;
 
-            this.anims.Add(zAnim);
+            this.anims.Add(anim);
 
             return true;
         }
@@ -104,16 +104,16 @@ namespace Engine
                     return false;
                 }
             }
-                Anim zAnim = new Anim();
-                zAnim.name = name;
-                zAnim.sheet = sheet;
-                zAnim.sheet.loop = loop;
-                zAnim.sheet.millisecondsPerFrame = delay;
-                zAnim.sheet.isBackward = reverse;
-                zAnim.sheet.startFrame = startFrame;
-                zAnim.sheet.finishFrame = finishFrame;
+                Anim anim = new Anim();
+                anim.name = name;
+                anim.sheet = sheet;
+                anim.sheet.loop = loop;
+                anim.sheet.millisecondsPerFrame = delay;
+                anim.sheet.isBackward = reverse;
+                anim.sheet.startFrame = startFrame;
+                anim.sheet.finishFrame = finishFrame;
 
-                this.anims.Add(zAnim);
+                this.anims.Add(anim);
 
                 return true;
             }

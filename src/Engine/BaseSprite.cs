@@ -174,8 +174,8 @@ namespace Engine
         /// The constructor chain runs Load before rotation, scale and layer depth are set. Load's
         /// Bounds ignore scale, so the order doesn't change them.
         /// </summary>
-        public BaseSprite(string assetName, Vector2 pos, Vector2 frameSize, Color tint, Vector2 origin, Vector2 collistionOffset,
-        Vector2 collisionRect, float rotation, float scale, int effects, float layerDepth) : this(assetName, pos, frameSize, tint, origin, collistionOffset, collisionRect)
+        public BaseSprite(string assetName, Vector2 pos, Vector2 frameSize, Color tint, Vector2 origin, Vector2 collisionOffset,
+        Vector2 collisionRect, float rotation, float scale, int effects, float layerDepth) : this(assetName, pos, frameSize, tint, origin, collisionOffset, collisionRect)
         {
             this.Rotation = rotation;
             this._scale = scale;

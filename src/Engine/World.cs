@@ -210,7 +210,7 @@ namespace Engine
         /// <returns></returns>
         public List<GameObject> CollideRectList(string[] types, Rectangle rect)
         {
-            List<GameObject> objs1 = new List<GameObject>();
+            List<GameObject> collided = new List<GameObject>();
             Rectangle bounds = new Rectangle((int)DE.Camera.X, (int)DE.Camera.Y, DE.Camera.Width, DE.Camera.Height);
 
             foreach (string type in types)
@@ -222,10 +222,10 @@ namespace Engine
                     var objs = GObjs[objType];
                     // A listed type with no hit adds a null entry, and a type with no list adds
                     // nothing. The result therefore does not line up index for index with types.
-                    objs1.Add(objs.Where(o => o.Visible && o.IsActive && !o.IsInvulnerable && Collision.Contains(bounds, o.Position)).FirstOrDefault(o => Collision.Intersects(rect, o.BoundingBox)));
+                    collided.Add(objs.Where(o => o.Visible && o.IsActive && !o.IsInvulnerable && Collision.Contains(bounds, o.Position)).FirstOrDefault(o => Collision.Intersects(rect, o.BoundingBox)));
                 }
             }
-            return objs1;
+            return collided;
         }
 
         /// <summary>

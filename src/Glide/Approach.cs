@@ -39,10 +39,10 @@ namespace Glide {
             if (x == 0 && y == 0)
                 return;
 
-            var num = (float)Math.Sqrt(x * x + y * y);
-            var num2 = 1 / num;
-            x *= num2;
-            y *= num2;
+            var length = (float)Math.Sqrt(x * x + y * y);
+            var inverseLength = 1 / length;
+            x *= inverseLength;
+            y *= inverseLength;
         }
     }
 }

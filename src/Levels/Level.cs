@@ -140,10 +140,10 @@ namespace Levels
             foreach (EnemyType type in EnemyTypes)
             {
                 // Create a certain amount of each enemy.
-                var num = DE.Random.Next(10, MAXOFONEENEMY);
+                var count = DE.Random.Next(10, MAXOFONEENEMY);
                 // Enemies spawn 100 above the top edge, at least 50 in from each side. Every type
                 // needs an entry in EnemyTypeDictionary.
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < count; i++)
                 {
                     var enemy = Metallic_Void.Objects.Enemies.EnemyFactory.CreatNewEnemy(type, new Vector2(DE.Random.Next(50, DE.Camera.Width - 50), -100), Player);
                     DE.World.Add(enemy);

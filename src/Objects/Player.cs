@@ -346,13 +346,13 @@ namespace Objects
         private void CheckCollisions()
         {
             // A cheap rectangle test first; the pixel test below only runs on these candidates.
-            List<MetallicVoidObject> colidedWith = this.World.CollideRectList(
+            List<MetallicVoidObject> collidedWith = this.World.CollideRectList(
                 new string[] { "enemy", "boss" },
                 this.BoundingBox).Cast<MetallicVoidObject>().ToList();
 
             // The loop runs over a copy, so objects destroyed by TakeHit don't change the sequence
             // being enumerated.
-            foreach (var metallicVoidObject in colidedWith.ToList().Where(o => o != null))
+            foreach (var metallicVoidObject in collidedWith.ToList().Where(o => o != null))
             {
                 if (DE.World.CollidePixel(this, metallicVoidObject))
                 {

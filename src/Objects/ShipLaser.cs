@@ -128,14 +128,14 @@ namespace Objects
 
         private void CheckCollisions()
         {
-            var take = World.CollideRectList(new string[] { "enemy", "boss" }, BoundingBox).Cast<MetallicVoidObject>().ToList();
+            var collidedWith = World.CollideRectList(new string[] { "enemy", "boss" }, BoundingBox).Cast<MetallicVoidObject>().ToList();
 
-            if (!take.Any())
+            if (!collidedWith.Any())
             {
                 return;
             }
 
-            foreach (var metallicVoidObject in take.ToList().Where(o => o != null))
+            foreach (var metallicVoidObject in collidedWith.ToList().Where(o => o != null))
             {
                 if (DE.World.CollidePixel(this, metallicVoidObject))
                 {

@@ -321,9 +321,9 @@ namespace Objects
         private void FireLasers()
         {
 			// Null slots are destroyed turrets.
-			foreach (Turret tur in Turrets.Where(tur => tur != null).ToList())
+			foreach (Turret turret in Turrets.Where(turret => turret != null).ToList())
 			{
-				tur.FireLaser();
+				turret.FireLaser();
 			}
 
 	        // Rotation resumes after a 0.4 s pause. PhaseOne stops it again after one turn.
@@ -414,12 +414,12 @@ namespace Objects
 		    World.Add(EnemyFactory.CreatNewEnemy(EnemyType.SmallSpike, Position));
 	    }
 
-        private void OnTurretDeath(Turret tur)
+        private void OnTurretDeath(Turret turret)
         {
             TurretCount -= 1;
             // The slot is nulled rather than removed so slot indices, and therefore angles, stay
             // fixed.
-            Turrets[Turrets.IndexOf(tur)] = null;
+            Turrets[Turrets.IndexOf(turret)] = null;
         }
 
 		private void OnSpikeExpandComplete()

@@ -65,14 +65,14 @@ namespace Metallic_Void.Objects.Enemies
         /// <summary>
         /// Only BigGuns and Spike are handled; the callback is handed to the boss.
         /// </summary>
-        public static Enemy CreateNewBoss(EnemyType bossType, Vector2 postion, Action onBossKilledCallback)
+        public static Enemy CreateNewBoss(EnemyType bossType, Vector2 position, Action onBossKilledCallback)
         {
             switch (bossType)
             {
                 case EnemyType.BigGuns:
-                    return new BigGuns(EnemyTypeDictionary[bossType], postion, onBossKilledCallback);
+                    return new BigGuns(EnemyTypeDictionary[bossType], position, onBossKilledCallback);
                 case EnemyType.Spike:
-                    return new Spike(EnemyTypeDictionary[bossType], postion, onBossKilledCallback);
+                    return new Spike(EnemyTypeDictionary[bossType], position, onBossKilledCallback);
                 default:
                     throw new Exception("That boss type doesn't exist. Did you forget to add it to the enum?");
             }

@@ -30,10 +30,10 @@ namespace Metallic_Void.Objects.Enemies
 
             // Each axis picks -350 or 350 on its own, so the spike starts on one of four diagonals
             // at the same speed.
-            int[] num = { -350, 350 };
+            int[] dir = { -350, 350 };
 
-            Velocity.X = num[DE.Random.Next(0, 2)];
-            Velocity.Y = num[DE.Random.Next(0, 2)];
+            Velocity.X = dir[DE.Random.Next(0, 2)];
+            Velocity.Y = dir[DE.Random.Next(0, 2)];
         }
 
         public override void Added()
