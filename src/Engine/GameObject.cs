@@ -140,7 +140,7 @@ namespace Engine {
         public Rectangle CollisionRect;
         public int Health;
         protected Vector3 MatTransVector;
-        protected float ah;
+        protected float MoveSpeed;
 
         public void Update(float deltaTime) {
             // With no state nothing updates, including Graphic position and collision data.

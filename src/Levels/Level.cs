@@ -145,7 +145,7 @@ namespace Levels
                 // needs an entry in EnemyTypeDictionary.
                 for (var i = 0; i < count; i++)
                 {
-                    var enemy = Metallic_Void.Objects.Enemies.EnemyFactory.CreatNewEnemy(type, new Vector2(DE.Random.Next(50, DE.Camera.Width - 50), -100), Player);
+                    var enemy = Metallic_Void.Objects.Enemies.EnemyFactory.CreateNewEnemy(type, new Vector2(DE.Random.Next(50, DE.Camera.Width - 50), -100), Player);
                     DE.World.Add(enemy);
                     XmlLevelHelper.EnemyHelperList.Add(new EnemyHelper() { Position = enemy.Position, Type = Metallic_Void.Objects.Enemies.EnemyFactory.EnemyTypeDictionary[type] });
                 }

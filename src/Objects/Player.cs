@@ -48,7 +48,7 @@ namespace Objects
 
         private readonly Timer _fireTimer;
 
-        private readonly Timer _missleTimer;
+        private readonly Timer _missileTimer;
 
         private Glide.Tween _flashTween;
 
@@ -82,8 +82,8 @@ namespace Objects
             // A 0.2 s fire interval caps the main guns at about 5 volleys a second. The missile
             // timer fires a pair each time its 1 s runs out.
             this._fireTimer = new Timer(0.2f).OnComplete(FireBullet);
-            this._missleTimer = new Timer(1f).OnComplete(FireMissile);
-            AddTimer(this._fireTimer, this._missleTimer);
+            this._missileTimer = new Timer(1f).OnComplete(FireMissile);
+            AddTimer(this._fireTimer, this._missileTimer);
 
             Load();
         }
@@ -282,7 +282,7 @@ namespace Objects
             // The fire button is no longer read, so both timers are stopped here, as TakeHit
             // stops them.
             this._fireTimer.Stop();
-            this._missleTimer.Stop();
+            this._missileTimer.Stop();
 
             // Heads toward the screen centre at 200 px/s.
             this.MoveDirection = new Vector2(DE.Camera.Width * 0.5f - this.X, DE.Camera.Height * 0.5f - this.Y);
@@ -317,7 +317,7 @@ namespace Objects
 
                 // Stopping both timers stops shots while the ship is exploding or dead.
                 this._fireTimer.Stop();
-                this._missleTimer.Stop();
+                this._missileTimer.Stop();
 
                 // The red flash and its timer are cancelled and the tint restored, so the respawned
                 // ship starts untinted and the timer can't make an exploding ship active.
@@ -477,9 +477,9 @@ namespace Objects
             {
                 if (GameStats.HasMissile == true)
                 {
-                    if (_missleTimer.IsRunning == false)
+                    if (_missileTimer.IsRunning == false)
                     {
-                        _missleTimer.Start();
+                        _missileTimer.Start();
                     }
                 }
                 if (_fireTimer.IsRunning == false)
@@ -493,7 +493,7 @@ namespace Objects
             else
             {
                 _fireTimer.Stop();
-                _missleTimer.Stop();
+                _missileTimer.Stop();
             }
 
             if (InputHelper.LeftKeys.Any(DEInput.IsKeyDown) || DEInput.IsDpadLeft())

@@ -214,7 +214,7 @@ namespace Objects
                 // are set up only once. If phase one already brought Health to 150 or below, this
                 // fires on the first phase-two frame.
                 GoToState(PHASETHREE);
-                World.Add(EnemyFactory.CreatNewEnemy(EnemyType.SmallSpike, Position));
+                World.Add(EnemyFactory.CreateNewEnemy(EnemyType.SmallSpike, Position));
                 SetTimer(3f, AddSmallSpike, true);
             }
         }
@@ -411,7 +411,7 @@ namespace Objects
 
 	    private void AddSmallSpike()
 	    {
-		    World.Add(EnemyFactory.CreatNewEnemy(EnemyType.SmallSpike, Position));
+		    World.Add(EnemyFactory.CreateNewEnemy(EnemyType.SmallSpike, Position));
 	    }
 
         private void OnTurretDeath(Turret turret)

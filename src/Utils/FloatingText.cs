@@ -12,9 +12,9 @@ namespace Utils
         public FloatingText(string type, Vector2 positionIn, string fontNameIn, string textIn, Color colorIn)
             : base(type, positionIn, fontNameIn, textIn, colorIn)
         {
-            // ah multiplies the unit direction in Active. With 75 and a deltaTime of 0.02, the
-            // text moves 1.5 per call.
-            ah = 75f;
+            // MoveSpeed multiplies the unit direction in Active. With 75 and a deltaTime of 0.02,
+            // the text moves 1.5 per call.
+            MoveSpeed = 75f;
             Scale = 1f;
             _direction = Directions.Up;
         }
@@ -22,7 +22,7 @@ namespace Utils
         public FloatingText(string type, Vector2 positionIn, string fontNameIn, string textIn, Color colorIn, Directions moveDirection)
             : base(type, positionIn, fontNameIn, textIn, colorIn)
         {
-            ah = 75f;
+            MoveSpeed = 75f;
             Scale = 1f;
             _direction = moveDirection;
         }
@@ -62,7 +62,7 @@ namespace Utils
                     break;
             }
 
-            Position += _moveDirection * ah * deltaTime;
+            Position += _moveDirection * MoveSpeed * deltaTime;
         }
     }
 }

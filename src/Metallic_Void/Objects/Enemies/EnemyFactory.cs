@@ -41,7 +41,7 @@ namespace Metallic_Void.Objects.Enemies
         /// Bosses and types without a case throw. A type missing from EnemyTypeDictionary throws
         /// KeyNotFoundException.
         /// </summary>
-        public static Enemy CreatNewEnemy(EnemyType enemyType, Vector2 position, Player targetPlayer = null)
+        public static Enemy CreateNewEnemy(EnemyType enemyType, Vector2 position, Player targetPlayer = null)
         {
             switch (enemyType)
             {
