@@ -2,6 +2,7 @@ namespace Levels
 {
     using Engine;
     using Engine.Audio;
+    using Helpers;
     using Metallic_Void;
     using Metallic_Void.Objects.Enemies;
     using Metallic_Void.Objects.Misc;
@@ -78,7 +79,7 @@ namespace Levels
         {
             // XmlLevelHelper must already be set, as LevelManager.CreateLevel does, before Begin
             // runs.
-            Library.LoadImages("Images/", XmlLevelHelper.Images.ToArray());
+            Library.LoadImages(ImageHelper.ImagePath, XmlLevelHelper.Images.ToArray());
             Library.LoadFonts("Fonts/", new[] { "Arial20", "OCRAStd20", "Times18", "OCRAStd12" });
 
             // Get the next wave from the current level.

@@ -17,7 +17,7 @@ namespace Objects
 
         public Enemy()
         {
-            ExplosionSound = new Engine.Audio.DESoundEffect(string.Format("{0}AlienExplode.wav", "Content/SoundEffects/"));
+            ExplosionSound = new Engine.Audio.DESoundEffect(string.Format("{0}AlienExplode.wav", Metallic_Void.MetallicVoid.SoundEffectDirectory));
             // Add states
             AddState(INTRO, new Engine.State(Intro));
             AddState(SEARCHING, new Engine.State(Searching));

@@ -269,8 +269,8 @@ namespace Objects
             this._leftShip = new MiniShip("LeftMini", this.Position);
             this._rightShip = new MiniShip("RightMini", this.Position);
 
-            this._fireWeaponSound = new DESoundEffect("Content/SoundEffects/" + "weaponFire.wav");
-            this._explosionSound = new DESoundEffect("Content/SoundEffects/" + "AlienExplode.wav");
+            this._fireWeaponSound = new DESoundEffect(MetallicVoid.SoundEffectDirectory + "weaponFire.wav");
+            this._explosionSound = new DESoundEffect(MetallicVoid.SoundEffectDirectory + "AlienExplode.wav");
 
             this.IsActive = true;
             this.Visible = true;

@@ -1,6 +1,7 @@
 using System;
 using Engine;
 using Engine.Audio;
+using Helpers;
 using Metallic_Void;
 using Metallic_Void.Objects;
 using Metallic_Void.Worlds;
@@ -30,7 +31,7 @@ namespace Worlds
 
             // Fonts and images are loaded first because the sprites below look them up by name.
             Library.LoadFonts("Fonts/", new[] {"Arial20", "OCRAStd20", "Times18", "OCRAStd12"});
-            Library.LoadImages("Images/", new[] { "Metallic_Void", "BlueNebula", "StartButton", "AboutButton", "blackScreen" });
+            Library.LoadImages(ImageHelper.ImagePath, new[] { "Metallic_Void", "BlueNebula", "StartButton", "AboutButton", "blackScreen" });
 
             // Create Sprites
             _titleText = new BaseSprite("Metallic_Void", new Vector2(DE.Camera.Center.X, 100), new Vector2(400, 150), Color.White, 0.9f);
@@ -52,7 +53,7 @@ namespace Worlds
             _aboutButton.CenterOrigin();
 
             // Start playing menu/instructions/credits title music here.
-            TitleMusic = new DESong(string.Format("{0}01 Metallic Void.mp3", "Content/Songs/"), true, true);
+            TitleMusic = new DESong(string.Format("{0}01 Metallic Void.mp3", MetallicVoid.SongDirectory), true, true);
             TitleMusic.Play(MetallicVoid.MusicChannelGroup, false);
 
             // Make the mouse visible.

@@ -71,7 +71,7 @@ namespace Metallic_Void.Worlds
             if (Music == null)
             {
                 // Starts the music only when TitleMenu did not hand its already playing song over.
-                Music = new DESong(string.Format("{0}01 Metallic Void.mp3", "Content/Songs/"), true, true);
+                Music = new DESong(string.Format("{0}01 Metallic Void.mp3", MetallicVoid.SongDirectory), true, true);
                 Music.Play(MetallicVoid.MusicChannelGroup, false);
             }
         }
