@@ -132,7 +132,7 @@ namespace Objects
         {
             // Any value above SHIP wraps back to SPEED, so stepping the selection past the last
             // slot loops to the first.
-            if ((int)barName > 5)
+            if (barName > BarName.SHIP)
                 barName = BarName.SPEED;
 
             for (int a = 0; a < this.barList.Count; a++)

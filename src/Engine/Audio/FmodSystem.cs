@@ -145,7 +145,7 @@ namespace Engine.Audio
             RESULT result = _fSystem.getVersion(out version);
 
             // Versions below this constant are rejected, and the system is released.
-            if (result != RESULT.OK || version < 0x00010605u)
+            if (result != RESULT.OK || version < VERSION.number)
             {
                 DE.Log("Fmod version mismatch...", 2f);
                 _fSystem.close();
@@ -169,7 +169,7 @@ namespace Engine.Audio
         private bool InitInternal(int numChannels, INITFLAGS initflags)
         {
             // No extra driver data is passed.
-            RESULT result = _fSystem.init(numChannels, initflags, (IntPtr)0);
+            RESULT result = _fSystem.init(numChannels, initflags, IntPtr.Zero);
             if (result != RESULT.OK)
             {
                 DE.Log("Failed to init sound system", 2f);

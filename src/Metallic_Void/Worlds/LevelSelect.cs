@@ -187,7 +187,7 @@ namespace Metallic_Void.Worlds
                     {
                         EnemyTypes = new[]
                         {
-                            default(EnemyType),
+                            EnemyType.Bat,
                             EnemyType.Bot,
                             EnemyType.Claw
                         },
@@ -204,7 +204,7 @@ namespace Metallic_Void.Worlds
                     {
                         EnemyTypes = new[]
                         {
-                            default(EnemyType),
+                            EnemyType.Bat,
                             EnemyType.Bot,
                             EnemyType.Claw,
                             EnemyType.Asteroid
