@@ -78,7 +78,7 @@ namespace Objects
 
             Animations.Add("opendoors", new SpriteSheet("BigGunsGunDoorAnimation", Position, new Vector2(60, 140),
                                                         new Point(5, 1), Color.White, new Vector2(30, 70), 0.105f),
-                           DestYTop, false, false);
+                           200, false, false);
 
             _chargeAnimation = new SpriteSheet("BigLaserCharge2", Position, new Vector2(52f, 56f), new Point(14, 1),
                                                Color.White, _bottomChargeOrigin, 0.09f) {millisecondsPerFrame = 50};
