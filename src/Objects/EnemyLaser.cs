@@ -29,7 +29,7 @@ namespace Objects
             // Atan2 of the vector from target to laser gives the angle pointing away from the
             // target; adding 90 degrees turns the tall sprite so its long side lies along the
             // flight path.
-            rot = (float)Math.Atan2((double)(Y - target.Y), (double)(X - target.X)) + MathHelper.ToRadians(90f);
+            rot = (float)Math.Atan2(Y - target.Y, X - target.X) + MathHelper.ToRadians(90f);
             MoveDirection = new Vector2(target.X - X, target.Y - Y);
             // Normalising makes Speed the distance per second, however far away the target is.
             MoveDirection.Normalize();

@@ -52,7 +52,7 @@ namespace Objects
 
         public void Active(float deltaTime)
         {
-            this.Graphic.Rotation += (float)(4f * deltaTime);
+            this.Graphic.Rotation += 4f * deltaTime;
         }
 
         public override void Draw(SpriteBatch spriteBatch)

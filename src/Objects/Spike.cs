@@ -345,8 +345,8 @@ namespace Objects
                     double angle = (Graphic.Rotation + MathHelper.ToRadians(i - 90));
                     // The turret faces 90° past its radial angle.
                     turret.Rotation = (Graphic.Rotation + MathHelper.ToRadians(i));
-                    turret.X = (float)Math.Round((double)Position.X + (60 * Math.Cos(angle)), 3);
-                    turret.Y = (float)Math.Round((double)Position.Y + (60 * Math.Sin(angle)), 3);
+                    turret.X = (float)Math.Round(Position.X + (60 * Math.Cos(angle)), 3);
+                    turret.Y = (float)Math.Round(Position.Y + (60 * Math.Sin(angle)), 3);
                     turret.Update(deltaTime);
                 }
                 i += 45;

@@ -30,7 +30,7 @@ namespace Particles {
             float x = -(float)Math.Sin(angle) * offset;
             float y = (float)Math.Cos(angle) * offset;
 
-            Vector2 particleStartLocation = EmitterLocation + new Vector2((float)x, (float)y);
+            Vector2 particleStartLocation = EmitterLocation + new Vector2(x, y);
             // Height only scales the vector before normalisation, so it changes neither direction
             // nor speed.
             float dirX = (float)Math.Cos(angle) * Height;

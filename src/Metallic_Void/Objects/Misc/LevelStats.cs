@@ -27,7 +27,7 @@ namespace Metallic_Void.Objects.Misc
             // Zero total enemies gives 0 instead of dividing by zero. Example: 7 of 9 killed gives
             // 77.78.
             double killPercentage = GameStats.TotalEnemies > 0
-                ? Math.Round((double)((float)GameStats.EnemiesKilled / GameStats.TotalEnemies * 100f), 2)
+                ? Math.Round((float)GameStats.EnemiesKilled / GameStats.TotalEnemies * 100f, 2)
                 : 0d;
 
             var stringBuilder = new StringBuilder();
