@@ -169,7 +169,7 @@ namespace Objects
             // The 270 degree offset lines the sprite's forward axis up with the Atan2 angle from
             // the player to the bot.
             Graphic.Rotation = (float)(Math.Atan2(Y - _target.Y, X - _target.X) + MathHelper.ToRadians(270f));
-            List<GameObject> neighbors = Utils.Flock.GetNeighbors<Bot>(this, ObjType, 60f, (float)Math.PI);
+            List<GameObject> neighbors = Utils.Flock.GetNeighbors<Bot>(this, ObjType, 60f, MathHelper.Pi);
             Vector2 separationForce = Utils.Flock.Separation(this, neighbors, Graphic.Width, (float)SeparationWeight);
 
             // Velocity is replaced each frame, not accumulated, so the separation push is the only

@@ -157,7 +157,7 @@ namespace Objects
         /// </summary>
         void Think()
         {
-             List<GameObject> neighbors = Utils.Flock.GetNeighbors<Claw>(this, ObjType, 60f, (float)Math.PI);
+             List<GameObject> neighbors = Utils.Flock.GetNeighbors<Claw>(this, ObjType, 60f, MathHelper.Pi);
 
              Vector2 cohesionForce = Utils.Flock.Cohesion(this, neighbors, (float)CohesionWeight, 100f);
 
