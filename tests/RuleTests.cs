@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Engine;
 using Engine.Audio;
+using Helpers;
 using Levels;
 using Metallic_Void;
 using Metallic_Void.MvUtils;
@@ -209,7 +210,7 @@ namespace MetallicVoid.Tests
             _game.Show(() => new Worlds.TitleMenu());
             _game.Run(() =>
             {
-                Library.LoadImages("Images/", "Ship", "Ship");
+                Library.LoadImages(ImageHelper.ImagePath, "Ship", "Ship");
                 var sprite = new BaseSprite("Ship", Vector2.Zero);
                 Library.ClearLists();
 
@@ -225,7 +226,7 @@ namespace MetallicVoid.Tests
         {
             _game.Run(() =>
             {
-                Library.LoadImages("Images/", "ShipExplosion");
+                Library.LoadImages(ImageHelper.ImagePath, "ShipExplosion");
                 // A 7x2 sheet that starts on its second row, flipped vertically.
                 var sheet = new SpriteSheet("ShipExplosion", Vector2.Zero, new Point(0, 1), Color.White, new Vector2(150), new Point(7, 2),
                     Vector2.Zero, Vector2.Zero, Vector2.Zero, 1, 0.5f, 2f, 1, 0.3f) { loop = true };
